@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a spike: the player loses health when it runs into one.
+/// </summary>
+public class Spike : MonoBehaviour
+{
+}
