@@ -242,7 +242,7 @@ public class JobTests
         sub.transform.position = new Vector3(12, 0, 17);
         Play(15);
         Assert.Equal(Find("Mine 3").transform, Assert.Single(fov.visibleTargets));
-        sub.transform.rotation = Quaternion.Euler(0, 180, 0);
+        sub.transform.rotation = Quaternion.Euler(0, 60, 0); // outside its 80 degrees
         Play(15);
         Assert.Empty(fov.visibleTargets);
         sub.transform.rotation = Quaternion.Euler(0, 0, 0);

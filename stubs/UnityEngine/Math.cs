@@ -44,9 +44,9 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
+        internal float x, y, z, w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         internal static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
@@ -101,9 +101,9 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
+        internal float r, g, b, a;
 
-        public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        internal Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
         public static Color white => new Color(1, 1, 1);
         public static Color red => new Color(1, 0, 0);
