@@ -35,11 +35,10 @@ while (!Host.quit && (input = Console.ReadLine()) != null)
     {
         string[] axis = word.Split('=');
         MethodInfo button = word.StartsWith("click:") ? typeof(UIManager).GetMethod(word.Substring(6), BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly) : null;
-        UIManager menu = GameObject.FindObjectOfType<UIManager>();
         if (word.StartsWith("x") && int.TryParse(word.Substring(1), out int n)) frames = n;
         else if (axis.Length == 2 && axisNames.Contains(axis[0]) && float.TryParse(axis[1], out float value)) Input.axes[axis[0]] = value;
         else if (Enum.IsDefined(typeof(KeyCode), word)) Input.held.Add(Enum.Parse<KeyCode>(word));
-        else if (button != null && menu != null) button.Invoke(menu, null);
+        else if (button != null && GameObject.FindObjectOfType<UIManager>() is UIManager menu) button.Invoke(menu, null);
         else
         {
             Flush();
