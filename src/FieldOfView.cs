@@ -32,9 +32,10 @@ public class FieldOfView : MonoBehaviour
 	/* Reset the player to have a greater view radius */
 	public void Reset(float givenRad)
 	{
-		// Start runs again, replacing the view mesh and starting another target coroutine next to
-		// the one already running.
+		// Start runs again, replacing the view mesh and the target coroutine; the old ones go first.
 		maxViewRadius = givenRad;
+		StopCoroutine("FindTargetsWithDelay");
+		Destroy(viewMesh);
 		Start();
 	}
 

@@ -29,8 +29,9 @@ public class Mine : MonoBehaviour
     public void DisableMine(float delay)
     {
         print("asdasd");
-        // Started by method name, so renaming DisableMineWithDelay breaks this call; each call
-        // starts another timer.
+        // Started by method name, so renaming DisableMineWithDelay breaks this call; a new call
+        // stops the running timer, so the latest disable holds for its full delay.
+        StopCoroutine("DisableMineWithDelay");
         StartCoroutine("DisableMineWithDelay", delay); } 
 
     /// <summary>

@@ -65,13 +65,13 @@ public class MoveMissile : MonoBehaviour
 
     void OnCollisionEnter(Collision collision)
     {
-        if (collision.gameObject.layer == 12 || collision.gameObject.layer == 13)
+        if (moving && (collision.gameObject.layer == 12 || collision.gameObject.layer == 13))
         {
             moving = false;
             if (isEmp)
             {
-                // Here the sphere is centred on the object hit, not the missile.
-                Collider[] hitColliders = Physics.OverlapSphere(collision.transform.position, collisionRadius, layerId);
+                // As on release, the sphere is centred on the missile.
+                Collider[] hitColliders = Physics.OverlapSphere(transform.position, collisionRadius, layerId);
                 fov.StartDrawFieldView(collisionRadius, false, 361, false);
                 foreach (var hitCollider in hitColliders)
                 {

@@ -42,6 +42,10 @@ using UnityEngine;
 
             audio.PlayOneShot(weaponSwap);
         }
+        if (Input.GetKeyDown(KeyCode.C))
+        {
+            ChangeGears(); // press "c" to shift gears up or down with a cooldown
+        }
 
     }
 
@@ -163,10 +167,6 @@ using UnityEngine;
             Vector3 currentrb = rb.velocity;
             Vector3 counterVelocity = (currentrb * brakeModifier);
             rb.AddForce(counterVelocity,ForceMode.Impulse);
-        }
-        if (Input.GetKeyDown(KeyCode.C))
-        {
-            ChangeGears(); // press "c" to shift gears up or down with a cooldown
         }
 
         

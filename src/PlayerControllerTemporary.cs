@@ -78,7 +78,7 @@ public class PlayerControllerTemporary : MonoBehaviour
     {
         Ray ray = new Ray(targetPosition, direction);
         RaycastHit hit;
-        Vector3 endPosition = targetPosition + (length * direction);
+        Vector3 endPosition = targetPosition + (length * direction.normalized);
         if(Physics.Raycast(ray, out hit, length))
         {
             endPosition = hit.point;
@@ -118,7 +118,7 @@ public class PlayerControllerTemporary : MonoBehaviour
             health -= 1;
             print("spike!");
             lastSpikeDamageTime = Time.time;
-            rb.AddRelativeForce(transform.forward * -300, ForceMode.Impulse);
+            rb.AddRelativeForce(Vector3.forward * -300, ForceMode.Impulse);
         }
     }
 
@@ -175,7 +175,7 @@ public class PlayerControllerTemporary : MonoBehaviour
                 // needs the cooldown passed and no object tagged Missile.
                 first = false;
                 lastTimeActivated = Time.time;
-                Shoot(aimJoystick);
+                Shoot(aimJoystick.sqrMagnitude > deadZone ? aimJoystick : transform.forward);
             }
             else
             {

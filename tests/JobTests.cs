@@ -138,6 +138,11 @@ public class JobTests
         Play(110);
         Play(1, "Shoot", 1);
         Assert.NotSame(missile, Assert.Single(Missiles));
+
+        Load("Level 01");
+        sub.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Play(1, "Horizontal", 0.1f, "Shoot", 1); // inside the dead zone: along the nose
+        Assert.Equal(new Vector3(2, 0, 0), Assert.Single(Missiles).transform.position);
     }
 
     [Fact]
@@ -200,6 +205,8 @@ public class JobTests
     public void SpikeCostsOneHealthOncePerCooldown()
     {
         Load("Level 01");
+        sub.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Play(50); // past the first cooldown
         void Touch()
         {
             sub.transform.position = new Vector3(5, 0, 0);
@@ -211,6 +218,7 @@ public class JobTests
         Touch();
         Assert.Equal(2, sub.health);
         Assert.Contains("spike!", log);
+        Assert.True(Body.velocity.x < -1 && Mathf.Abs(Body.velocity.z) < 0.01f); // back along the nose
         Touch();
         Assert.Equal(2, sub.health);
         Play(50);

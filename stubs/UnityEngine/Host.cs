@@ -47,7 +47,7 @@ namespace UnityEngine
                 foreach (var r in b.routines.Where(r => r.at <= Time.time).ToArray())
                 {
                     b.routines.Remove(r);
-                    b.Resume(r.routine);
+                    b.Resume(r.routine, r.name);
                 }
             }
             SendAll("LateUpdate");

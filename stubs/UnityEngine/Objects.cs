@@ -38,7 +38,11 @@ namespace UnityEngine
             return clone as T;
         }
 
-        public static void Destroy(Object obj, float t = 0) => Host.doomed.TryAdd((GameObject)obj, Time.time + t);
+        // An asset such as a mesh has nothing in the scene to remove.
+        public static void Destroy(Object obj, float t = 0)
+        {
+            if (obj is GameObject o) Host.doomed.TryAdd(o, Time.time + t);
+        }
 
         public static T FindObjectOfType<T>() where T : Object =>
             Host.objects.SelectMany(o => o.components).OfType<T>().FirstOrDefault();
@@ -94,15 +98,18 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         internal bool awake, started;
-        internal readonly List<(IEnumerator routine, float at)> routines = new List<(IEnumerator, float)>();
+        internal readonly List<(IEnumerator routine, float at, string name)> routines = new List<(IEnumerator, float, string)>();
 
         // Runs the named IEnumerator method up to its first yield.
-        public void StartCoroutine(string methodName, object value) => Resume((IEnumerator)Host.Send(this, methodName, value));
+        public void StartCoroutine(string methodName, object value) => Resume((IEnumerator)Host.Send(this, methodName, value), methodName);
 
-        internal void Resume(IEnumerator routine)
+        // Stops every coroutine started under that name.
+        public void StopCoroutine(string methodName) => routines.RemoveAll(r => r.name == methodName);
+
+        internal void Resume(IEnumerator routine, string name)
         {
             if (routine.MoveNext())
-                routines.Add((routine, Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0)));
+                routines.Add((routine, Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0), name));
         }
 
         public static void print(object message) => Host.log(message?.ToString());
