@@ -18,8 +18,6 @@ using UnityEngine;
           {
               rb = GetComponent<Rigidbody>();
               worldCamera = Camera.main;
-              
-              float angV = rb.angularVelocity.magnitude;
               isFirstGear = true;
               longitudinalModifier = 1f; // forward speed modifier
 
@@ -33,8 +31,6 @@ using UnityEngine;
 
           // Update is called once per frame
      void Update () {
-        Vector3 targetPosition = worldCamera.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x,  Input.mousePosition.y, worldCamera.transform.position.y));
-        
         if (Input.GetKeyDown(KeyCode.Joystick1Button3))
         {
             // Needs a PlayerControllerTemporary on the same object.
@@ -111,9 +107,6 @@ using UnityEngine;
         rightEngine = Input.GetAxisRaw("RightEngine");
         leftEngine = Input.GetAxisRaw("LeftEngine");
 
-
-        float leftStickHorizontal = Input.GetAxisRaw("Horizontal");
-        float leftStickVertical = Input.GetAxisRaw("Vertical");
 
         // calculating acceleration
         Vector3 leftTurning;

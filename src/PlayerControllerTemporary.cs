@@ -61,7 +61,6 @@ public class PlayerControllerTemporary : MonoBehaviour
         {
             audio.PlayOneShot(shootRadar);}
             GameObject gameObjectMissile = Instantiate(missile);
-            Vector3 target = worldCamera.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, worldCamera.transform.position.y));
             gameObjectMissile.transform.rotation = Quaternion.LookRotation(direction);
             // The missile spawns 2 units ahead along its own facing, clear of the sub's position.
             gameObjectMissile.transform.position = this.transform.position + (gameObjectMissile.transform.forward * 2);
@@ -131,9 +130,6 @@ public class PlayerControllerTemporary : MonoBehaviour
         float leftStickHorizontal = Input.GetAxisRaw("Horizontal");
         float leftStickVertical = Input.GetAxisRaw("Vertical");
 
-        // where the player is looking
-        Vector3 target = worldCamera.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, worldCamera.transform.position.y));
-
         // our velocity (how fast we are traveling on each axis)
         velocity = new Vector3(Input.GetAxisRaw("Horizontal"), 0, Input.GetAxisRaw("Vertical")).normalized  * moveSpeed;
 
@@ -149,9 +145,6 @@ public class PlayerControllerTemporary : MonoBehaviour
         if(aimJoystick.sqrMagnitude > deadZone)
          {
              lr.enabled = true;
-             RaycastHit hit;
-             Ray ray = new Ray(transform.position, aimJoystick);
-             Physics.Raycast(ray, out hit, 1000);
              Debug.DrawRay(transform.position, aimJoystick * (2 - aimJoystick.sqrMagnitude), Color.cyan);
                  // The laser is capped at 10 units.
                  ShootLaserFromTargetPosition(transform.position, aimJoystick, 10);

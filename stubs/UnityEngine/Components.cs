@@ -45,9 +45,6 @@ namespace UnityEngine
     public class Camera : Component
     {
         public static Camera main => FindObjectOfType<Camera>();
-
-        // A plain top-down mapping: screen x and y onto world x and z, depth down from the camera.
-        public Vector3 ScreenToWorldPoint(Vector3 position) => new Vector3(position.x, transform.position.y - position.z, position.y);
     }
 
     public class AudioClip : Object { }

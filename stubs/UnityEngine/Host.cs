@@ -88,7 +88,6 @@ namespace UnityEngine
         public static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         internal static HashSet<KeyCode> before = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition => Vector3.zero;
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetKey(KeyCode key) => held.Contains(key);
