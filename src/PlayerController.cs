@@ -109,12 +109,8 @@ using UnityEngine;
 
 
         // calculating acceleration
-        Vector3 leftTurning;
-        leftTurning = new Vector3();
-        Vector3 rightTurning;
-        rightTurning = new Vector3();
-        Vector3 forward;
-        forward = new Vector3();
+        Vector3 leftTurning = new Vector3();
+        Vector3 forward = new Vector3();
 
         // The gear sets both the forward multiplier and the turning rate every step, replacing any
         // inspector value of AngularAcceleration.
@@ -157,8 +153,7 @@ using UnityEngine;
         // whether it opposes motion.
         if(Input.GetKey(KeyCode.Joystick1Button4) &&  Input.GetKey(KeyCode.Joystick1Button5))
         {
-            Vector3 currentrb = rb.velocity;
-            Vector3 counterVelocity = (currentrb * brakeModifier);
+            Vector3 counterVelocity = rb.velocity * brakeModifier;
             rb.AddForce(counterVelocity,ForceMode.Impulse);
         }
 

@@ -133,11 +133,9 @@ public class PlayerControllerTemporary : MonoBehaviour
         // our velocity (how fast we are traveling on each axis)
         velocity = new Vector3(Input.GetAxisRaw("Horizontal"), 0, Input.GetAxisRaw("Vertical")).normalized  * moveSpeed;
 
-        Vector3 aimJoystick;
-        aimJoystick = new Vector3();
-            // The stick is rotated into the sub's frame, so pushing up aims along the sub's nose.
-            aimJoystick = new Vector3(leftStickHorizontal, 0, leftStickVertical);
-            aimJoystick = transform.rotation * aimJoystick;
+        // The stick is rotated into the sub's frame, so pushing up aims along the sub's nose.
+        Vector3 aimJoystick = new Vector3(leftStickHorizontal, 0, leftStickVertical);
+        aimJoystick = transform.rotation * aimJoystick;
 
 
         // The dead zone is compared with the squared length, so 0.1 means a stick deflection of
