@@ -19,8 +19,8 @@ public class CameraManager : MonoBehaviour
         // Target height rises one unit per unit of sub speed. At speed 10 the camera eases toward
         // a height of 50.
         camHeight = initialCamHeight + subSpeed;
-        Vector3 cameraTransform = new Vector3(transform.position.x, camHeight, transform.position.z);
-        transform.position = Vector3.Lerp(transform.position, cameraTransform, 5f * Time.deltaTime);
+        Vector3 targetPosition = new Vector3(transform.position.x, camHeight, transform.position.z);
+        transform.position = Vector3.Lerp(transform.position, targetPosition, 5f * Time.deltaTime);
         
     }
 }

@@ -144,7 +144,7 @@ public class FieldOfView : MonoBehaviour
 				}
 			}
 
-			viewPoints.Add(newViewCast.points);
+			viewPoints.Add(newViewCast.point);
 			oldViewCast = newViewCast;
 		}
 
@@ -198,12 +198,12 @@ public class FieldOfView : MonoBehaviour
 			if (newViewCast.hit == minViewCast.hit && !edgeDistanceThresholdExceeded)
 			{
 				minAngle = angle;
-				minPoint = newViewCast.points;
+				minPoint = newViewCast.point;
 			}
 			else
 			{
 				maxAngle = angle;
-				maxPoint = newViewCast.points;
+				maxPoint = newViewCast.point;
 			}
 		}
 
@@ -257,14 +257,14 @@ public class FieldOfView : MonoBehaviour
 	public struct ViewCastInfo
 	{
 		public bool hit;
-		public Vector3 points;
+		public Vector3 point;
 		public float dst;
 		public float angle;
 
-		public ViewCastInfo(bool hit, Vector3 points, float dst, float angle)
+		public ViewCastInfo(bool hit, Vector3 point, float dst, float angle)
 		{
 			this.hit = hit;
-			this.points = points;
+			this.point = point;
 			this.dst = dst;
 			this.angle = angle;
 		}

@@ -109,7 +109,7 @@ using UnityEngine;
 
 
         // calculating acceleration
-        Vector3 leftTurning = new Vector3();
+        Vector3 turning = new Vector3();
         Vector3 forward = new Vector3();
 
         // The gear sets both the forward multiplier and the turning rate every step, replacing any
@@ -128,24 +128,24 @@ using UnityEngine;
         // adds up thrust and cancels the turn.
         if(Input.GetAxis("RightEngine") > 0)
         {
-            leftTurning += transform.up * AngularAcceleration * rightEngine * triggerDirectionModifier;
+            turning += transform.up * AngularAcceleration * rightEngine * triggerDirectionModifier;
             forward += transform.forward * longitudinalSpeed * longitudinalModifier * rightEngine;
         }
         if(Input.GetAxis("LeftEngine") > 0)
         {
-            leftTurning += transform.up * AngularAcceleration * leftEngine * triggerDirectionModifier * -1;
+            turning += transform.up * AngularAcceleration * leftEngine * triggerDirectionModifier * -1;
             forward += transform.forward * longitudinalSpeed * longitudinalModifier * leftEngine;
         }
         // Each bumper turns at the full gear rate whatever the triggers do, and pushes the sub
         // backward by bumperSpeedModifier.
         if(Input.GetKey(KeyCode.Joystick1Button5))
         {
-            leftTurning += transform.up * AngularAcceleration;
+            turning += transform.up * AngularAcceleration;
             forward = (transform.forward * bumperSpeedModifier * -1) + forward;
         }
         if(Input.GetKey(KeyCode.Joystick1Button4))
         {
-            leftTurning += transform.up * AngularAcceleration * -1;
+            turning += transform.up * AngularAcceleration * -1;
             forward = (transform.forward * bumperSpeedModifier * -1) + forward;
         }
         // With both bumpers held, their turns cancel and their backward pushes add. An impulse of
@@ -160,7 +160,7 @@ using UnityEngine;
         
         // Rotation is reset to yaw only, so transform.up equals the local up axis here. Torque
         // uses Acceleration mode, so mass does not change the turn rate.
-        rb.AddRelativeTorque(leftTurning, ForceMode.Acceleration);
+        rb.AddRelativeTorque(turning, ForceMode.Acceleration);
 
         // Thrust is an impulse applied every fixed step, so its size scales with the physics rate.
         rb.AddForce(forward, ForceMode.Impulse);
