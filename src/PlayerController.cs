@@ -7,7 +7,6 @@ using UnityEngine;
      public float maxSpeed = 10.0f; // maximum speed the object can go in any direction
      public float gearShiftCooldown = 2.0f; // time in seconds a gear shift takes
      public bool canShiftGears = true; // toggle to turn on gear shifting
-     private Camera worldCamera;
 
      private Vector3 velocity;
 
@@ -17,7 +16,6 @@ using UnityEngine;
           void Start()
           {
               rb = GetComponent<Rigidbody>();
-              worldCamera = Camera.main;
               isFirstGear = true;
               longitudinalModifier = 1f; // forward speed modifier
 

@@ -18,7 +18,6 @@ public class PlayerControllerTemporary : MonoBehaviour
     public AudioClip shootEMP;
     private AudioSource audio;
 
-    private Camera worldCamera; // our world camera
     private FieldOfView fov; // our field of view script
     private Vector3 velocity; // our velocity
     private LineRenderer lr;
@@ -33,7 +32,6 @@ public class PlayerControllerTemporary : MonoBehaviour
     void Start()
     {
         rb = GetComponent<Rigidbody>(); // physics component
-        worldCamera = Camera.main;
         fov = GetComponent<FieldOfView>();
         lr = GetComponent<LineRenderer>();
         // Health is reset to 3 at start, replacing any inspector value.
